@@ -21,8 +21,8 @@ namespace AppServerBridge
     {
 
         /// <summary>
-        /// Replaced by each Set_Appserver call, including the one made during a reconnect. Dispose
-        /// closes only the current channel.
+        /// Replaced by each Set_Appserver call, including the one made during a reconnect, which
+        /// aborts the channel it replaces. Dispose closes the current channel.
         /// </summary>
         ServiceReference.IAppServerWcf com;
         /// <summary>
@@ -638,7 +638,7 @@ namespace AppServerBridge
 
         /// <summary>
         /// Stores the arguments for later reconnects and then replaces the channel. The previous
-        /// channel is neither closed nor aborted here.
+        /// channel is aborted, because Close on a channel whose server is gone throws or waits.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB)
         {
@@ -648,6 +648,10 @@ namespace AppServerBridge
 
             KactusDiscovery.ServiceWrapper<ServiceReference.IAppServerWcf> wc = new KactusDiscovery.ServiceWrapper<ServiceReference.IAppServerWcf>(valueA, valueB);
 
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             com = wc.Channel;
      
 

@@ -4,7 +4,9 @@ namespace AppServerBridge.Tests
     using System.Diagnostics;
     using System.Net;
     using System.Net.Sockets;
+    using System.Reflection;
     using System.Runtime.InteropServices;
+    using System.ServiceModel;
     using Xunit;
 
 
@@ -70,6 +72,10 @@ namespace AppServerBridge.Tests
             Assert.Equal(new object[] { "ana" }, (object[])dataOut);
             Assert.Equal(1, client.ProgramLogin(new object[] { "ana", "" }, out dataOut, out error));
             Assert.Equal("El usuario y la contraseña son obligatorios", error);
+            FieldInfo com = typeof(AppServerClient).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance);
+            ICommunicationObject replaced = (ICommunicationObject)com.GetValue(client);
+            client.Set_Appserver("localhost", port);
+            Assert.Equal(CommunicationState.Closed, replaced.State);
         }
 
         [Fact]
