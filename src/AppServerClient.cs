@@ -36,8 +36,8 @@ namespace AppServerBridge
         /// Connection arguments kept from the last Set_Appserver call so a reconnect can rebuild
         /// the channel with the same values.
         /// </summary>
-        string g_valueA;
-        string g_valueB;
+        string g_host;
+        string g_port;
 
 
         public AppServerClient()
@@ -624,7 +624,7 @@ namespace AppServerBridge
 
             // If Set_Appserver was never called, both stored values are null and the channel is
             // built from them as they are.
-            Set_Appserver(g_valueA, g_valueB);
+            Set_Appserver(g_host, g_port);
 
             // Reuses the stored login input. The output and error text overwrite the previous
             // values held in the fields.
@@ -640,13 +640,13 @@ namespace AppServerBridge
         /// Stores the arguments for later reconnects and then replaces the channel. The previous
         /// channel is aborted, because Close on a channel whose server is gone throws or waits.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
 
-            g_valueA = valueA;
-            g_valueB = valueB;     
+            g_host = host;
+            g_port = port;     
 
-            KactusDiscovery.ServiceWrapper<ServiceReference.IAppServerWcf> wc = new KactusDiscovery.ServiceWrapper<ServiceReference.IAppServerWcf>(valueA, valueB);
+            KactusDiscovery.ServiceWrapper<ServiceReference.IAppServerWcf> wc = new KactusDiscovery.ServiceWrapper<ServiceReference.IAppServerWcf>(host, port);
 
             if (com != null)
             {

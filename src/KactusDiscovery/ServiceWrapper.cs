@@ -8,16 +8,15 @@ namespace AppServerBridge.KactusDiscovery
 
 
     /// <summary>
-    /// Opens a channel of T to the application server at net.tcp://valueA:valueB/T, where valueA
-    /// is the host name and valueB the port.
+    /// Opens a channel of T to the application server at net.tcp://host:port/T.
     /// </summary>
     public class ServiceWrapper<T>
     {
         public T Channel;
 
-        public ServiceWrapper(string valueA, string valueB)
+        public ServiceWrapper(string host, string port)
         {
-            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://" + valueA + ":" + valueB + "/" + typeof(T).Name));
+            ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://" + host + ":" + port + "/" + typeof(T).Name));
             KnownTypesBehavior.Apply(factory.Endpoint.Contract);
             Channel = factory.CreateChannel();
         }
