@@ -8,10 +8,10 @@ namespace AppServerBridge
 
 
     /// <summary>
-    /// COM entry point for the legacy client. Set_Appserver must be called first: until then com is
-    /// null, and every forwarded call ends in the final catch as a COMException that names
-    /// NullReferenceException. Call ProgramLogin next, because a later reconnect replays the input
-    /// it stores.
+    /// COM entry point for the legacy client. Set_Appserver must be called first: until then
+    /// channel is null, and every forwarded call ends in the final catch as a COMException that
+    /// names NullReferenceException. Call ProgramLogin next, because a later reconnect replays the
+    /// input it stores.
     /// </summary>
     [ComVisible(true),
     Guid("C2AB1052-F84B-4803-96FF-D4218DA47717"),
@@ -24,7 +24,7 @@ namespace AppServerBridge
         /// Replaced by each Set_Appserver call, including the one made during a reconnect, which
         /// aborts the channel it replaces. Dispose closes the current channel.
         /// </summary>
-        ServiceReference.IAppServerWcf com;
+        ServiceReference.IAppServerWcf channel;
         /// <summary>
         /// Login input kept so InicializaServer can log in again on a new channel without the
         /// client resending it.
@@ -56,7 +56,7 @@ namespace AppServerBridge
             object ret = "";
             try
             {
-                ret = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                ret = channel.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 // A null result becomes DBNull.Value, so the COM caller receives a Null variant
                 // rather than an empty one.
                 if (ret == null)
@@ -76,7 +76,7 @@ namespace AppServerBridge
                 (System.ServiceModel.CommunicationException CE)
             {
                 InicializaServer();
-                ret = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                ret = channel.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 if (ret == null)
                 {
                     return DBNull.Value;
@@ -89,7 +89,7 @@ namespace AppServerBridge
             catch (System.TimeoutException SE)
             {
                 InicializaServer();
-                ret = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                ret = channel.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 if (ret == null)
                 {
                     return DBNull.Value;
@@ -136,7 +136,7 @@ namespace AppServerBridge
             object ret = "";
             try
             {
-                ret = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Params2, ref OwnerData);
+                ret = channel.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Params2, ref OwnerData);
                 // The caller always gets "" back in Params. Whatever the server writes into
                 // Params2 is not copied back.
                 Params = "";
@@ -151,7 +151,7 @@ namespace AppServerBridge
                 (System.ServiceModel.CommunicationException CE)
             {
                 InicializaServer();
-                ret = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Params2, ref OwnerData);
+                ret = channel.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Params2, ref OwnerData);
                 Params = "";
 
                 return ret;
@@ -159,7 +159,7 @@ namespace AppServerBridge
             catch (System.TimeoutException SE)
             {
                 InicializaServer();
-                ret = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Params2, ref OwnerData);
+                ret = channel.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref Params2, ref OwnerData);
                 Params = "";
                 return ret;
             }
@@ -189,7 +189,7 @@ namespace AppServerBridge
 
             try
             {
-                return com.AS_DataRequest(ProviderName, Data2);
+                return channel.AS_DataRequest(ProviderName, Data2);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -199,7 +199,7 @@ namespace AppServerBridge
                 (System.ServiceModel.CommunicationException CE)
             {
                 InicializaServer();
-                return com.AS_DataRequest(ProviderName, Data2);
+                return channel.AS_DataRequest(ProviderName, Data2);
             }
             catch (System.TimeoutException SE)
             {
@@ -215,7 +215,7 @@ namespace AppServerBridge
         {
             try
             {
-                return com.AS_GetProviderNames();
+                return channel.AS_GetProviderNames();
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -227,7 +227,7 @@ namespace AppServerBridge
                 // Only the reconnect path is retried. A failure during the second call propagates
                 // without wrapping.
                 InicializaServer();
-                return com.AS_GetProviderNames();
+                return channel.AS_GetProviderNames();
             }
             catch (System.TimeoutException SE)
             {
@@ -243,7 +243,7 @@ namespace AppServerBridge
         {
             try
             {
-                return com.AS_GetParams(ProviderName, ref OwnerData);
+                return channel.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -253,7 +253,7 @@ namespace AppServerBridge
                 (System.ServiceModel.CommunicationException CE)
             {
                 InicializaServer();
-                return com.AS_GetParams(ProviderName, ref OwnerData);
+                return channel.AS_GetParams(ProviderName, ref OwnerData);
             }
             catch (System.TimeoutException SE)
             {
@@ -269,7 +269,7 @@ namespace AppServerBridge
         {
             try
             {
-                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+                return channel.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -279,7 +279,7 @@ namespace AppServerBridge
                 (System.ServiceModel.CommunicationException CE)
             {
                 InicializaServer();
-                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+                return channel.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
             catch (System.TimeoutException SE)
             {
@@ -299,7 +299,7 @@ namespace AppServerBridge
         {
             try
             {
-                com.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData);
+                channel.AS_Execute(ProviderName, CommandText, ref Params, ref OwnerData);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -338,7 +338,7 @@ namespace AppServerBridge
                 object[] p_data_in2 = (object[])p_data_in;
                 object[] p_data_out2;
 
-                int ret = com.ProgramLogin(p_data_in2, out p_data_out2, out p_txtError);
+                int ret = channel.ProgramLogin(p_data_in2, out p_data_out2, out p_txtError);
 
                 p_data_out = p_data_out2;
 
@@ -386,7 +386,7 @@ namespace AppServerBridge
             try
             {
                 object[] pDataOUT2;
-                int ret = com.Generic(pDataIN2, out pDataOUT2);
+                int ret = channel.Generic(pDataIN2, out pDataOUT2);
                 pDataOUT = pDataOUT2;
                 return ret;
             }
@@ -416,7 +416,7 @@ namespace AppServerBridge
         {
             try
             {
-                return com.BuscarFechaServidor();
+                return channel.BuscarFechaServidor();
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -444,7 +444,7 @@ namespace AppServerBridge
         {
             try
             {
-                com.ActualizarSalidas(pStCodProg);
+                channel.ActualizarSalidas(pStCodProg);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -474,7 +474,7 @@ namespace AppServerBridge
             {
                 object[] pArrPrograma2 = (object[])pArrPrograma;
                 object[] pDataOUT2;
-                com.BuscarPathProgramaArreglo(pArrPrograma2, pStParams, pStTipUsua, pStCodUsua, out pDataOUT2);
+                channel.BuscarPathProgramaArreglo(pArrPrograma2, pStParams, pStTipUsua, pStCodUsua, out pDataOUT2);
                 pDataOUT = pDataOUT2;
             }
             catch (System.ServiceModel.FaultException ex)
@@ -504,7 +504,7 @@ namespace AppServerBridge
             try
             {
                 object[] pDataIN2 = (object[])pDataIN;
-                int ret = com.GenerarRMT(pDataIN2);
+                int ret = channel.GenerarRMT(pDataIN2);
                 return ret;
             }
             catch (System.ServiceModel.FaultException ex)
@@ -535,7 +535,7 @@ namespace AppServerBridge
             try
             {
                 object[] pDataIN2 = (object[])pDataIN;
-                com.AsignaEmpresa(pDataIN2);
+                channel.AsignaEmpresa(pDataIN2);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -568,7 +568,7 @@ namespace AppServerBridge
             {
                 object[] pDataIN2 = (object[])pDataIN;
                 object[] pDataOUT2;
-                int ret = com.EjecutarSQL(pDataIN2, out pDataOUT2, out pStError);
+                int ret = channel.EjecutarSQL(pDataIN2, out pDataOUT2, out pStError);
                 pDataOUT = pDataOUT2;
                 return ret;
             }
@@ -583,7 +583,7 @@ namespace AppServerBridge
                 InicializaServer();
                 object[] pDataIN2 = (object[])pDataIN;
                 object[] pDataOUT2;
-                int ret = com.EjecutarSQL(pDataIN2, out pDataOUT2, out pStError);
+                int ret = channel.EjecutarSQL(pDataIN2, out pDataOUT2, out pStError);
                 pDataOUT = pDataOUT2;
                 return ret;
             }
@@ -592,7 +592,7 @@ namespace AppServerBridge
                 InicializaServer();
                 object[] pDataIN2 = (object[])pDataIN;
                 object[] pDataOUT2;
-                int ret = com.EjecutarSQL(pDataIN2, out pDataOUT2, out pStError);
+                int ret = channel.EjecutarSQL(pDataIN2, out pDataOUT2, out pStError);
                 pDataOUT = pDataOUT2;
                 return ret;
             }
@@ -648,11 +648,11 @@ namespace AppServerBridge
 
             KactusDiscovery.ServiceWrapper<ServiceReference.IAppServerWcf> wc = new KactusDiscovery.ServiceWrapper<ServiceReference.IAppServerWcf>(host, port);
 
-            if (com != null)
+            if (channel != null)
             {
-                ((IClientChannel)com).Abort();
+                ((IClientChannel)channel).Abort();
             }
-            com = wc.Channel;
+            channel = wc.Channel;
      
 
         }
@@ -667,7 +667,7 @@ namespace AppServerBridge
             {
                 object[] pDataIn2 = (object[])pDataIn;
                 object[] pDataOUT2;
-                int ret = com.EnviaCorreo(pDataIn2, out pDataOUT2, out pStError);
+                int ret = channel.EnviaCorreo(pDataIn2, out pDataOUT2, out pStError);
                 pDataOut = pDataOUT2;
                 return ret;
             }
@@ -696,15 +696,15 @@ namespace AppServerBridge
         /// </summary>
         public void Dispose()
         {
-            if (com != null)
+            if (channel != null)
             {
-                if (((IClientChannel)com).State == CommunicationState.Faulted)
+                if (((IClientChannel)channel).State == CommunicationState.Faulted)
                 {
-                    ((IClientChannel)com).Abort();
+                    ((IClientChannel)channel).Abort();
                 }
                 else
                 {
-                    ((IClientChannel)com).Close();
+                    ((IClientChannel)channel).Close();
 
                 }
             }

@@ -72,8 +72,8 @@ namespace AppServerBridge.Tests
             Assert.Equal(new object[] { "ana" }, (object[])dataOut);
             Assert.Equal(1, client.ProgramLogin(new object[] { "ana", "" }, out dataOut, out error));
             Assert.Equal("El usuario y la contraseña son obligatorios", error);
-            FieldInfo com = typeof(AppServerClient).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance);
-            ICommunicationObject replaced = (ICommunicationObject)com.GetValue(client);
+            FieldInfo channel = typeof(AppServerClient).GetField("channel", BindingFlags.NonPublic | BindingFlags.Instance);
+            ICommunicationObject replaced = (ICommunicationObject)channel.GetValue(client);
             client.Set_Appserver("localhost", port);
             Assert.Equal(CommunicationState.Closed, replaced.State);
         }
