@@ -504,8 +504,7 @@ namespace AppServerBridge
             try
             {
                 object[] pDataIN2 = (object[])pDataIN;
-                int ret = channel.GenerarRMT(pDataIN2);
-                return ret;
+                return channel.GenerarRMT(pDataIN2);
             }
             catch (System.ServiceModel.FaultException ex)
             {
